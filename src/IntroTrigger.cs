@@ -13,7 +13,8 @@ public class IntroTrigger : Trigger
     public override void OnEnter(Player player)
     {
         base.OnEnter(player);
-        // Adds a new cutscene each time the player enters this trigger.
         SceneAs<Level>().Add(new IntroCutscene());
+        // Disabled so a second entry can't start the cutscene again.
+        Collidable = false;
     }
 }

@@ -41,7 +41,11 @@ public class IntroTests
         Assert.Equal("", Hidden(level));
         Assert.True(level.PauseLock);
 
-        Map.Step(level, 23);
+        // Leaves and comes back: no second cutscene.
+        player.Position.X += 50f;
+        Map.Step(level, 1);
+        player.Position.X -= 50f;
+        Map.Step(level, 22);
         AssertGivenBack(level, player);
     }
 

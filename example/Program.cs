@@ -1,4 +1,4 @@
-// The start: does the game's part for the mod's three jobs and prints what each did.
+// Does the game's part for the mod's three jobs and prints what each did.
 using System.Reflection;
 using Celeste;
 using Celeste.Mod.Entities;

@@ -192,8 +192,7 @@ public class IntroCutscene : CutsceneEntity
     public override void OnEnd(Level level)
     {
         level.PauseLock = false;
-        // State 0 returns the player to normal control.
-        player.StateMachine.State = 0;
+        player.StateMachine.State = Player.StNormal;
         // Leaves every layer visible, whatever point the sequence ended at.
         SetVisibility("rain", visibility: true);
         SetVisibility("blue", visibility: true);

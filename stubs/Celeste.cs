@@ -44,6 +44,7 @@ public class StateMachine
 
 public class Player : Entity
 {
+    public const int StNormal = 0;
     public const int StDummy = 1;
     public readonly StateMachine StateMachine = new StateMachine();
     public Vector2 Speed;

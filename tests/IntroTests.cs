@@ -22,7 +22,7 @@ public class IntroTests
     {
         Assert.Equal("", Hidden(level));
         Assert.False(level.PauseLock);
-        Assert.Equal(0, player.StateMachine.State);
+        Assert.Equal(Player.StNormal, player.StateMachine.State);
         Assert.Null(level.Tracker.GetEntity<IntroCutscene>());
     }
 

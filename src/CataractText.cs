@@ -65,7 +65,7 @@ public class CataractText : Trigger
         base.Render();
         PixelFont font = Dialog.Languages["english"].Font;
         float face = Dialog.Languages["english"].FontFaceSize;
-        PixelFontSize font2 = font.Get(face);
+        PixelFontSize fontSize = font.Get(face);
         float x = padding;
 
         for (int i = 0; i < text.Length; i++)
@@ -77,7 +77,7 @@ public class CataractText : Trigger
             font.DrawOutline(face, c.ToString(), new Vector2(x, drawY), new Vector2(0f, 1f), Vector2.One * drawScale, color * drawAlpha, 2f, Color.Black * drawAlpha);
             // Each glyph is drawn on its own, so x advances by its measured width times the same
             // scale used to draw it.
-            x += font2.Measure(c).X * drawScale;
+            x += fontSize.Measure(c).X * drawScale;
         }
     }
 }
